@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds a target, start and end positions, start time and speed for a tween. Step does nothing and
-/// IsComplete always returns false.
+/// Holds a target, start and end positions, start time and speed for a tween. Step moves the target
+/// toward the end position at its speed, and IsComplete tells whether it has arrived.
 /// </summary>
 public class GzTween : Object {
 
@@ -37,10 +37,10 @@ public class GzTween : Object {
 	}
 
 	public void Step(float deltaTime){
-		
+		target.position = Vector3.MoveTowards(target.position, endPosition, speed * deltaTime);
 	}
 
 	public bool IsComplete(){
-		return false;
+		return target.position == endPosition;
 	}
 }

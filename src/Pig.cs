@@ -33,6 +33,11 @@ public class Pig : MonoBehaviour
 
     }
 
+    void FixedUpdate()
+    {
+        grounded = Physics2D.OverlapCircle(groundCheck.position, groundedRadius, whatIsGround);
+    }
+
     void OnCollisionEnter2D(Collision2D collision)
     {
         // landed makes the event fire only once per jump. DoJump and DoIdle clear it, so DoRun

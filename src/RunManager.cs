@@ -619,6 +619,7 @@ public class RunManager : MonoBehaviour {
 
     public void PigTouchedRing(GameObject hoop, GameObject ring)
     {
+        PassedHoop();
     }
 
     public void PassedHoop()
