@@ -263,7 +263,7 @@ public class MainScene
         parts.Add("hoops: " + string.Join(", ", BigHoops.Concat(Hoops).Where(h => h.gameObject.activeSelf).Select(h => h.name + " " + h.position)));
         if (PTPig != null)
         {
-            parts.Add("pt pig " + PTPig.transform.position);
+            parts.Add("pt pig " + PTPig.transform.position + " score \"" + HoopsPassedText.text + "\"");
             parts.Add("towers: " + string.Join(", ", RingTowers.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.position)));
         }
         return string.Join(" | ", parts);
