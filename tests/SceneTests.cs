@@ -32,7 +32,7 @@ public class SceneTests
             Engine.Broadcast("OnApplicationPause", false);
             game.Scene.Wait(2.5f);
             Assert.Equal(2, game.Log.Split('\n').Count(l => l.StartsWith("Open URL: twitter://")));
-            Assert.Single(game.Log.Split('\n').Where(l => l.StartsWith("Open URL: http://twitter.com/intent/tweet")));
+            Assert.Single(game.Log.Split('\n'), l => l.StartsWith("Open URL: http://twitter.com/intent/tweet"));
         }
     }
 

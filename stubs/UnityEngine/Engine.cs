@@ -145,7 +145,6 @@ namespace UnityEngine
                 }
             }
             clock += Time.deltaTime;
-            Time.time = (float)clock;
             while (fixedClock + FixedStep <= clock + 1e-6)
             {
                 fixedClock += FixedStep;
