@@ -23,11 +23,12 @@ public class InputManager : MonoBehaviour
 
     void Awake()
     {
-        // A duplicate is destroyed but still assigned and subscribed, since there is no return.
+        // A duplicate destroys itself and returns before it is assigned or subscribed.
         if (InputManager.Instance != null && InputManager.Instance != this)
         {
             GameObject.Destroy(gameObject);
             Debug.Log("Destroy InputManager instances");
+            return;
         }
         InputManager.Instance = this;
         // Internal handlers re-arm each event: starting allows a stop, stopping allows a start.

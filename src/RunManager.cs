@@ -86,10 +86,10 @@ public class RunManager : MonoBehaviour {
 
 	void Awake() {
 	    Application.targetFrameRate = 60;
-		// A second copy destroys its own GameObject, yet Instance is still reassigned to it on the
-		// next line and setup carries on for the rest of this frame.
+		// A second copy destroys its own GameObject and returns, so Instance keeps the first.
 		if (Instance != null && Instance != this) {
 			Destroy(gameObject);
+			return;
 		} 
 		Instance = this;
 	    // One AudioSource per effect, so a jump sound never cuts off a hoop or hit sound that is

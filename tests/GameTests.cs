@@ -80,6 +80,22 @@ public class GameTests
     }
 
     [Fact]
+    public void ASecondInputAndRunManagerLoadedLeaveTheFirstInCharge()
+    {
+        using (Launch game = new Launch(firstFrame: false))
+        {
+            Object.Instantiate(InputManager.Instance);
+            Object.Instantiate(game.Scene.Run);
+            Engine.Frame();
+            game.Play();
+            Assert.False(game.OnScreen("Tutorial"));
+            game.Float(game.NextHoop().position.y);
+            game.Scene.Wait(2.5f);
+            Assert.Equal(1, game.Scene.Run.HoopsPassed);
+        }
+    }
+
+    [Fact]
     public void HoopsComeBigFirstThenInTurnAndMoveUntilPutAway()
     {
         using (Launch game = new Launch())

@@ -114,13 +114,19 @@ namespace Elrorio
             {
                 Debug.Log("AuthenticateTest OK: " + www.text);
                 // Raised on both success and error, so subscribers get either the response body or
-                // the error text and must tell them apart.
-                Authenticated(www.text);
+                // the error text and must tell them apart; with no subscriber it is only logged.
+                if (Authenticated != null)
+                {
+                    Authenticated(www.text);
+                }
             }
             else
             {
                 Debug.Log("AuthenticateTest Error: " + www.error);
-                Authenticated(www.error);
+                if (Authenticated != null)
+                {
+                    Authenticated(www.error);
+                }
             }
         }
     }

@@ -19,12 +19,12 @@ namespace Elrorio
 
         void Awake()
         {
-            // Unlike API, this does not return, so Instance is still set to the copy being
-            // destroyed.
+            // As in API, a second copy destroys itself and returns, so Instance keeps the first.
             if (SocialManager.Instance != null && SocialManager.Instance != this)
             {
                 GameObject.Destroy(gameObject);
                 Debug.Log("Destroy SocialManager instances");
+                return;
             }
             SocialManager.Instance = this;
         }
