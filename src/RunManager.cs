@@ -388,9 +388,9 @@ public class RunManager : MonoBehaviour {
         }
         else
         {
-            // Casting the float Random.Range(0, 6) to int gives 0 to 5, so hoopSpace is 0 about
+            // Random.Range(0, 6) on ints gives 0 to 5, so hoopSpace is 0 about
             // one time in six. That forces the hoop to the top height -0.68.
-            int hoopSpace = (int)UnityEngine.Random.Range(0, 6);
+            int hoopSpace = UnityEngine.Random.Range(0, 6);
             hoop = hoops[hoopPointer];
             if (lastHoopY == 999)
             {

@@ -96,7 +96,7 @@ namespace Elrorio
             {
                 Debug.Log("Posting score of " + score + " to leaderboard.");
 
-                Social.ReportScore((long)score, "LEADERBOARD_ID_PLACEHOLDER", PostScoreCallback);
+                Social.ReportScore(score, "LEADERBOARD_ID_PLACEHOLDER", PostScoreCallback);
             }
             else
             {
