@@ -361,8 +361,7 @@ public class RunManager : MonoBehaviour {
             }
             else
             {
-                float tempY = UnityEngine.Random.Range(-.68f, -2.9f);
-                float lastY = tempY;
+                float lastY = UnityEngine.Random.Range(-.68f, -2.9f);
                 // A new height within 1.2 of the previous one is pushed up 1.2, and wraps to the
                 // bottom if it passes the top. For example, -1.0 becomes 0.2, which wraps to -2.9
                 // + 0.88 = -2.02.
@@ -400,8 +399,7 @@ public class RunManager : MonoBehaviour {
             }
             else
             {
-                float tempY = UnityEngine.Random.Range(-.68f, -3.4f);
-                float lastY = tempY;
+                float lastY = UnityEngine.Random.Range(-.68f, -3.4f);
                 if(hoopSpace == 0)
                 {
                     lastY = -.68f;
