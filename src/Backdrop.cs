@@ -30,8 +30,8 @@ public class Backdrop : MonoBehaviour {
 				
 				// Wrapping adds 40.96, four tiles of 10.24, keeping spacing: -20.50 becomes 20.46.
 				if ( newPosition < -20.48f ) {
-					float d = newPosition + 10.24f;
-					newPosition = 30.72f + d;
+					float remain = newPosition + 10.24f;
+					newPosition = 30.72f + remain;
 				}
 				backTilePositions[i].x = newPosition;
 				backTiles[i].position = backTilePositions[i];

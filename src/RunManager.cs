@@ -116,12 +116,12 @@ public class RunManager : MonoBehaviour {
 
         // Allocates 1024 blocks of 1 KB each (about 1 MB) and drops them at once, which leaves
         // that memory for the garbage collector to reclaim.
-        var x = new object[1024];
+        var blocks = new object[1024];
         for (int i = 0; i < 1024; i++)
         {
-            x[i] = new byte[1024];
+            blocks[i] = new byte[1024];
         }
-        x = null;
+        blocks = null;
 
 	    InputManager.Instance.OnStartFiring += OnStartFire;
 	    InputManager.Instance.OnStopFiring += OnStopFire;
@@ -314,7 +314,7 @@ public class RunManager : MonoBehaviour {
         {
             // Counts inactive big hoops once all three have been spawned. Since bigHoopCount stops
             // at 3 in SpawnNewHoop, the test against 3 needs a count above 3.
-            int a = 0;
+            int inactiveBigHoops = 0;
             for (int i = length - 1; i >= 0; i--)
             {
                 tempTform = bigHoops[i];
@@ -333,10 +333,10 @@ public class RunManager : MonoBehaviour {
                 }
                 else if(bigHoopCount > 3)
                 {
-                    a++;
+                    inactiveBigHoops++;
                 }
             }
-            if(bigHoopCount>3 && a>=3)
+            if(bigHoopCount>3 && inactiveBigHoops>=3)
             {
                 finishedBigHoops = true;
             }
@@ -361,21 +361,21 @@ public class RunManager : MonoBehaviour {
             }
             else
             {
-                float lastY = UnityEngine.Random.Range(-.68f, -2.9f);
+                float hoopY = UnityEngine.Random.Range(-.68f, -2.9f);
                 // A new height within 1.2 of the previous one is pushed up 1.2, and wraps to the
                 // bottom if it passes the top. For example, -1.0 becomes 0.2, which wraps to -2.9
                 // + 0.88 = -2.02.
-                if (Mathf.Abs(lastHoopY - lastY) < 1.2f)
+                if (Mathf.Abs(lastHoopY - hoopY) < 1.2f)
                 {
-                    lastY += 1.2f;
-                    if (lastY > -.68f)
+                    hoopY += 1.2f;
+                    if (hoopY > -.68f)
                     {
-                        lastY = -2.9f + (lastY + .68f);
+                        hoopY = -2.9f + (hoopY + .68f);
                     }
                 }
-                tempHoopPosition.Set(hoopStartX, lastY, 11);
+                tempHoopPosition.Set(hoopStartX, hoopY, 11);
                 hoop.position = tempHoopPosition;
-                lastHoopY = lastY;
+                lastHoopY = hoopY;
             }
             hoop.gameObject.SetActive(true);
             bigHoopPointer++;
@@ -399,23 +399,23 @@ public class RunManager : MonoBehaviour {
             }
             else
             {
-                float lastY = UnityEngine.Random.Range(-.68f, -3.4f);
+                float hoopY = UnityEngine.Random.Range(-.68f, -3.4f);
                 if(hoopSpace == 0)
                 {
-                    lastY = -.68f;
+                    hoopY = -.68f;
                 }
-                else if (Mathf.Abs(lastHoopY - lastY) < 1.5f)
+                else if (Mathf.Abs(lastHoopY - hoopY) < 1.5f)
                 {
-                    lastY += 1.2f;
-                    if (lastY > -.68f)
+                    hoopY += 1.2f;
+                    if (hoopY > -.68f)
                     {
                         // Same wrap as for big hoops, but over the wider range down to -3.4.
-                        lastY = -3.4f + (lastY + .68f);
+                        hoopY = -3.4f + (hoopY + .68f);
                     }
                 }
-                tempHoopPosition.Set(hoopStartX, lastY, 11);
+                tempHoopPosition.Set(hoopStartX, hoopY, 11);
                 hoop.position = tempHoopPosition;
-                lastHoopY = lastY;
+                lastHoopY = hoopY;
             }
             hoop.gameObject.SetActive(true);
             // Ring pointer over the three pooled hoops. A hoop still on screen when its turn comes
