@@ -25,7 +25,7 @@ public class Backdrop : MonoBehaviour {
 				backTilePositions[i] = backTiles[i].position;
 				float timeDelta = Time.smoothDeltaTime;
 				// Scrolls left at 2 units per second.
-				float xPositionDelta = -4.0f * timeDelta * 0.5f;
+				float xPositionDelta = -RunManager.RUN_X_SPEED * timeDelta * 0.5f;
 				float newPosition = backTilePositions[i].x + xPositionDelta;
 				
 				// Wrapping adds 40.96, four tiles of 10.24, keeping spacing: -20.50 becomes 20.46.

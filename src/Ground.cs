@@ -32,7 +32,7 @@ public class Ground : MonoBehaviour
                 float deltaTime = Time.smoothDeltaTime;
 
                 // Scrolls left at 4 units per second; smoothDeltaTime evens out frame spikes.
-                float newX = floorTilesPositions[i].x - 4f * deltaTime;
+                float newX = floorTilesPositions[i].x - RunManager.RUN_X_SPEED * deltaTime;
                 if (newX < -20.48f)
                 {
                     float remain = newX + 10.24f;

@@ -63,7 +63,7 @@ public class RunManager : MonoBehaviour {
     private Transform hoopPrefab;
     private int hoopPointer;
     private int bigHoopPointer;
-    private Vector3 moveVector = new Vector3(-0.125f, 0, 0);
+    private Vector3 moveVector = new Vector3(-RUN_SPEED, 0, 0);
     private float hoopStartX = 6.12f;
     private float hoopEndX = -6.12f;
     private float lastHoopY = 999;
